@@ -270,7 +270,10 @@ namespace MCP2210
 			// Marshal.StringToHGlobalAuto() has converted the managed clr string to an unmanaged string
 			IntPtr p_newString_ip = Marshal.StringToHGlobalAuto(newString);
 			p_newString = (char*)p_newString_ip.ToPointer();
-			return Module1.gf(Settings_UM, p_newString);
+			int retVal = Module1.gf(Settings_UM, p_newString);
+			// Free the unmanaged copy once the call has returned.
+			Marshal.FreeHGlobal(p_newString_ip);
+			return retVal;
 		}
 
 		public unsafe int SetStringDescriptor(string newString)
@@ -281,7 +284,10 @@ namespace MCP2210
 			// Same UTF-16 conversion as SetStringManufacturer, here for gh.
 			p_newString = (char*)p_newString_ip.ToPointer();
 
-			return Module1.gh(Settings_UM, p_newString);
+			int retVal = Module1.gh(Settings_UM, p_newString);
+			// Free the unmanaged copy once the call has returned.
+			Marshal.FreeHGlobal(p_newString_ip);
+			return retVal;
 		}
 		
 		public unsafe int GetPermanentDevLockStatus() { return Module1.gj(Settings_UM); }
