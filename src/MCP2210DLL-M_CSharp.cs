@@ -116,10 +116,10 @@ namespace MCP2210
 			int numDataTx = dataTx.Length;
 			int numDataRx = dataRx.Length;
 			// Allocate dynamic memory, accessible by the unmanaged code - amount allocated determined by length of byte arrays
-			pDataTx = (byte*)Module1.fa((uint)numDataTx);
+			pDataTx = (byte*)NativeMemory.Alloc((uint)numDataTx);
 			// fr receives no lengths, only the two pointers. How many bytes are used is not passed
 			// through this wrapper.
-			pDataRx = (byte*)Module1.fa((uint)numDataRx);
+			pDataRx = (byte*)NativeMemory.Alloc((uint)numDataRx);
 			// Copy the data over from C# arrays
 			for (int i = 0; i < numDataTx; i++)
 				pDataTx[i] = dataTx[i];
@@ -138,8 +138,8 @@ namespace MCP2210
 
 			// Both pointers are passed to ev only after the Rx copy, so reading pDataRx never
 			// comes after this step.
-			Module1.ev(pDataTx);
-			Module1.ev(pDataRx);
+			NativeMemory.Free(pDataTx);
+			NativeMemory.Free(pDataRx);
 
 			return result;
 		}
@@ -365,7 +365,7 @@ namespace MCP2210
 			// gpioPinDes must hold at least 9 entries. A shorter array throws
 			// IndexOutOfRangeException before gi runs, and entries past index 8 are ignored.
 			const int NUMPINS = 9; // # GPIO interfaces respectively
-			byte* pGpioPinDesignations = (byte*)Module1.fa(NUMPINS);
+			byte* pGpioPinDesignations = (byte*)NativeMemory.Alloc(NUMPINS);
 
 			// Copy C# parameter into C buffer
 			for (int i = 0; i < NUMPINS; i++)
@@ -375,8 +375,8 @@ namespace MCP2210
 			// PWRUP_DEFAULTS_ONLY = 1 or BOTH = 2.
 			int retVal = Module1.gi(Settings_UM, whichToSet, pGpioPinDesignations, gpioDfltOutput, gpioDfltDir, rmtWkupEn, intPinMd, spiBusRelEn);
 
-		// Free memory regardless of success
-		Module1.ev(pGpioPinDesignations);
+			// Free memory regardless of success
+			NativeMemory.Free(pGpioPinDesignations);
 
 			return retVal;
 		}
@@ -398,7 +398,7 @@ namespace MCP2210
 		{
 			const int NUMPINS = 9; // # of GPIO pins respectively
 			// Nine bytes are always requested, matching the fixed pin count copied out below.
-			byte* pTmp = (byte*)Module1.fa(NUMPINS);
+			byte* pTmp = (byte*)NativeMemory.Alloc(NUMPINS);
 
 			int retVal = Module1.gq(Settings_UM, whichToGet, pTmp);
 
@@ -411,7 +411,7 @@ namespace MCP2210
 			}
 
 			// Free memory regardless of success
-			Module1.ev(pTmp);
+			NativeMemory.Free(pTmp);
 
 			return retVal;
 		}
@@ -423,7 +423,7 @@ namespace MCP2210
 			const int NUMPINS = 9; // # of GPIO pins respectively
 			// Same 9-entry rule as SetAllChipSettings. A short gpioPinDes throws before gr is
 			// called.
-			byte* pGpioDes = (byte*)Module1.fa(NUMPINS);
+			byte* pGpioDes = (byte*)NativeMemory.Alloc(NUMPINS);
 
 			// Copy C# array to C buffer
 			for (int i = 0; i < NUMPINS; i++)
@@ -432,7 +432,7 @@ namespace MCP2210
 			int retVal = Module1.gr(Settings_UM, whichToSet, pGpioDes, gpioOutputDflt, gpioDir);
 
 			// Free memory regardless of success
-			Module1.ev(pGpioDes);
+			NativeMemory.Free(pGpioDes);
 
 			return retVal;
 		}

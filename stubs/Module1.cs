@@ -142,10 +142,6 @@ namespace MCP2210
 
 		internal static void delete(void* block) { NativeMemory.Free(block); }
 
-		internal static void* fa(uint size) { return NativeMemory.Alloc(size); }
-
-		internal static void ev(void* block) { NativeMemory.Free(block); }
-
 		// DevFunctions_M construction and teardown
 		internal static DevFunctions* fb(DevFunctions* functions) { return functions; }
 
