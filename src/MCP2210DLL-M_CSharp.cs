@@ -17,8 +17,8 @@ namespace MCP2210
 			DevFunctions* unmanDevFunctions = (DevFunctions*)Module1.@new(1);
 			try
 			{
-				// If the block from @new is null, the field stays null and fb is never called.
-				Functions_UM = unmanDevFunctions != null ? Module1.fb(unmanDevFunctions) : null;
+				// If the block from @new is null, the field stays null and ConstructDevFunctions is never called.
+				Functions_UM = unmanDevFunctions != null ? Module1.ConstructDevFunctions(unmanDevFunctions) : null;
 			}
 			catch
 			{
@@ -30,7 +30,7 @@ namespace MCP2210
 		}
 
 		/// <summary>
-		/// Runs the same fc and delete steps as Dispose but leaves Functions_UM set. A later
+		/// Runs the same DestructDevFunctions and delete steps as Dispose but leaves Functions_UM set. A later
 		/// Dispose would still see the old pointer.
 		/// </summary>
 		unsafe void destruct()
@@ -38,56 +38,56 @@ namespace MCP2210
 			DevFunctions* tmp = Functions_UM;
 			if (tmp != null)
 			{
-				Module1.fc(tmp);
+				Module1.DestructDevFunctions(tmp);
 				Module1.delete(tmp);
 			}
 		}
 
 		public unsafe int WriteEEProm(byte address, byte content)
 		{
-			return Module1.fe(Functions_UM, address, content);
+			return Module1.WriteEEProm(Functions_UM, address, content);
 		}
 
 		public unsafe int ReadEEProm(byte address)
 		{
-			return Module1.fd(Functions_UM, address);
+			return Module1.ReadEEProm(Functions_UM, address);
 		}
 
 		public unsafe int GetGpioPinDir()
 		{
-			return Module1.ff(Functions_UM);
+			return Module1.GetGpioPinDir(Functions_UM);
 		}
 
 		public unsafe int SetGpioPinDir(UInt16 pinDirs)
 		{
-			return Module1.fg(Functions_UM, pinDirs);
+			return Module1.SetGpioPinDir(Functions_UM, pinDirs);
 		}
 
 		public unsafe int GetGpioPinVal()
 		{
-			return Module1.fh(Functions_UM);
+			return Module1.GetGpioPinVal(Functions_UM);
 		}
 
 		public unsafe int SetGpioPinVal(UInt16 pinValues)
 		{
-			return Module1.fi(Functions_UM, pinValues);
+			return Module1.SetGpioPinVal(Functions_UM, pinValues);
 		}
 
 		public unsafe int EnterAccessPasswd(string passwd)
 		{
 			sbyte* p_passwd;
-			// A null passwd yields IntPtr.Zero and so a null pointer for fk. Characters with no
+			// A null passwd yields IntPtr.Zero and so a null pointer for Module1.EnterAccessPasswd. Characters with no
 			// mapping in the system ANSI code page are replaced in the conversion.
 			IntPtr p_passwd_ip = Marshal.StringToHGlobalAnsi(passwd);
 			// Marshal.StringToHGlobalAnsi() has converted the managed clr string to an unmanaged ANSI ascii string
 			p_passwd = (sbyte*)p_passwd_ip.ToPointer();
-			// The ANSI copy must stay alive across this call, so it is freed only after fk
+			// The ANSI copy must stay alive across this call, so it is freed only after Module1.EnterAccessPasswd
 			// returns.
-			int retVal = Module1.fk(Functions_UM, p_passwd);
+			int retVal = Module1.EnterAccessPasswd(Functions_UM, p_passwd);
 
 			// Let's free the unmanaged memory we allocated with Marshal.StringToHGlobalAnsi()
 			IntPtr intptr = new IntPtr(p_passwd);
-			// Freed whether or not fk reported success. If fk throws, this line is never reached.
+			// Freed whether or not Module1.EnterAccessPasswd reported success. If Module1.EnterAccessPasswd throws, this line is never reached.
 			Marshal.FreeHGlobal(intptr);
 
 			return retVal;
@@ -95,17 +95,17 @@ namespace MCP2210
 
 		public unsafe int GetPasswdAttmptCnt()
 		{
-			return Module1.fl(Functions_UM);
+			return Module1.GetPasswdAttmptCnt(Functions_UM);
 		}
 
 		public unsafe int GetPasswdAccessStatus()
 		{
-			return Module1.fm(Functions_UM);
+			return Module1.GetPasswdAccessStatus(Functions_UM);
 		}
 
 		public unsafe int RequestSpiBusRel()
 		{
-			return Module1.fn(Functions_UM);
+			return Module1.RequestSpiBusRel(Functions_UM);
 		}
 
 		public unsafe int TxferSpiData(byte[] dataTx, byte[] dataRx)
@@ -117,7 +117,7 @@ namespace MCP2210
 			int numDataRx = dataRx.Length;
 			// Allocate dynamic memory, accessible by the unmanaged code - amount allocated determined by length of byte arrays
 			pDataTx = (byte*)NativeMemory.Alloc((uint)numDataTx);
-			// fr receives no lengths, only the two pointers. How many bytes are used is not passed
+			// Module1.TxferSpiData receives no lengths, only the two pointers. How many bytes are used is not passed
 			// through this wrapper.
 			pDataRx = (byte*)NativeMemory.Alloc((uint)numDataRx);
 			// Copy the data over from C# arrays
@@ -126,7 +126,7 @@ namespace MCP2210
 
 			// The Rx copy below runs whatever result is, so dataRx is overwritten even when the
 			// transfer reports a failure.
-			int result =Module1.fr(Functions_UM, pDataTx, pDataRx);
+			int result =Module1.TxferSpiData(Functions_UM, pDataTx, pDataRx);
 
 			// Copy data back to C# arrays
 			for (int i = 0; i < numDataRx; i++)
@@ -136,7 +136,7 @@ namespace MCP2210
 				 dataRx[i] = pDataRx[i];
 			}
 
-			// Both pointers are passed to ev only after the Rx copy, so reading pDataRx never
+			// Both pointers are passed to NativeMemory.Free only after the Rx copy, so reading pDataRx never
 			// comes after this step.
 			NativeMemory.Free(pDataTx);
 			NativeMemory.Free(pDataRx);
@@ -144,20 +144,20 @@ namespace MCP2210
 			return result;
 		}
 
-		public unsafe int CancelSpiTxfer() { return Module1.fj(Functions_UM); }
+		public unsafe int CancelSpiTxfer() { return Module1.CancelSpiTxfer(Functions_UM); }
 
 		public unsafe int GetEvntCntFromIntPin()
 		{
-			return Module1.fo(Functions_UM);
+			return Module1.GetEvntCntFromIntPin(Functions_UM);
 		}
 
 		// Will either return reply with status of request to release the SPI bus, or 0x01 for allowed or 0x00 for not allowed
 		public unsafe int GetSpiBusRelExtReqStatus()
 		{
-			return Module1.fp(Functions_UM);
+			return Module1.GetSpiBusRelExtReqStatus(Functions_UM);
 		}
 
-		public unsafe int GetSpiBusCurOwner() { return Module1.fq(Functions_UM); }
+		public unsafe int GetSpiBusCurOwner() { return Module1.GetSpiBusCurOwner(Functions_UM); }
 
 		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
@@ -166,7 +166,7 @@ namespace MCP2210
 				DevFunctions* tmp = Functions_UM;
 				if (tmp != null)
 				{
-					Module1.fc(tmp);
+					Module1.DestructDevFunctions(tmp);
 					Module1.delete(tmp);
 					// Clearing the field makes a second Dispose skip the teardown instead of
 					// repeating it on the same pointer.
@@ -195,7 +195,7 @@ namespace MCP2210
 			{
 				// As in DevFunctions_M, the field stays null when @new gives null. vendorID and
 				// productID are passed only here.
-				Settings_UM = unmanDevSettings != null ? Module1.fs(unmanDevSettings, vendorID, productID) : null;
+				Settings_UM = unmanDevSettings != null ? Module1.ConstructDevSettings(unmanDevSettings, vendorID, productID) : null;
 			}
 			catch
 			{
@@ -206,14 +206,14 @@ namespace MCP2210
 		}
 
 		/// <summary>
-		/// Performs ft and delete without clearing Settings_UM, unlike Dispose.
+		/// Performs DestructDevSettings and delete without clearing Settings_UM, unlike Dispose.
 		/// </summary>
 		unsafe void destruct()
 		{
 			DevSettings* tmp = Settings_UM;
 			if (tmp != null)
 			{
-				Module1.ft(tmp);
+				Module1.DestructDevSettings(tmp);
 				Module1.delete(tmp);
 			}
 		}
@@ -222,46 +222,46 @@ namespace MCP2210
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 		public unsafe bool GetConnectionStatus()
 		{
-			return Module1.fv(Settings_UM);
+			return Module1.GetConnectionStatus(Settings_UM);
 		}
 
 		// Return the vendor ID of the connected MCP2210 device, may return negative number on error
 		public unsafe Int64 GetVid()
 		{
-			return Module1.fw(Settings_UM);
+			return Module1.GetVid(Settings_UM);
 		}
 
 		// Returns the product ID of the connected MCP2210 device, may return negative number on error
 		public unsafe Int64 GetPid()
 		{
-			return Module1.fx(Settings_UM);
+			return Module1.GetPid(Settings_UM);
 		}
 		
 		// Sets both the PID and VID for FlashCommit. If either PID or VID not in range, returns error.
 		public unsafe int SetVidPid(UInt32 vid, UInt32 pid)
 		{
-			return Module1.fy(Settings_UM, vid, pid);
+			return Module1.SetVidPid(Settings_UM, vid, pid);
 		}
 		
 		// Returns the power config source, may return negative number on error
-		public unsafe int GetPwrConfigSrc() { return Module1.fz(Settings_UM); }
+		public unsafe int GetPwrConfigSrc() { return Module1.GetPwrConfigSrc(Settings_UM); }
 		
 		// Returns the power configuration of remote wakeup, may return negative number on error
-		public unsafe int GetPwrConfigRmtWkupCpbl() { return Module1.ga(Settings_UM); }
+		public unsafe int GetPwrConfigRmtWkupCpbl() { return Module1.GetPwrConfigRmtWkupCpbl(Settings_UM); }
 		
 		// Sets the power config source and allow remote wakeup in one command and FlashCommit.
 		public unsafe int SetPwrConfig(int pwrSrc, [MarshalAs(UnmanagedType.U1)] bool isRmtWkupCpble)
 		{
-			return Module1.gb(Settings_UM, pwrSrc, isRmtWkupCpble);
+			return Module1.SetPwrConfig(Settings_UM, pwrSrc, isRmtWkupCpble);
 		}
 
 		// Returns the required current from USB upon enumeration, may return negative number on error
-		public unsafe int GetReqdCurrentLd() { return Module1.gc(Settings_UM); }
+		public unsafe int GetReqdCurrentLd() { return Module1.GetReqdCurrentLd(Settings_UM); }
 		
 		// Sets the required current to prepare from USB host during enumeration. FlashCommit.
 		public unsafe int SetReqdCurrentLd(int current)
 		{
-			return Module1.gd(Settings_UM, current);
+			return Module1.SetReqdCurrentLd(Settings_UM, current);
 		}
 
 		public unsafe int SetStringManufacturer(string newString)
@@ -270,7 +270,7 @@ namespace MCP2210
 			// Marshal.StringToHGlobalAuto() has converted the managed clr string to an unmanaged string
 			IntPtr p_newString_ip = Marshal.StringToHGlobalAuto(newString);
 			p_newString = (char*)p_newString_ip.ToPointer();
-			int retVal = Module1.gf(Settings_UM, p_newString);
+			int retVal = Module1.SetStringManufacturer(Settings_UM, p_newString);
 			// Free the unmanaged copy once the call has returned.
 			Marshal.FreeHGlobal(p_newString_ip);
 			return retVal;
@@ -281,21 +281,21 @@ namespace MCP2210
 			char* p_newString;
 			// Marshal.StringToHGlobalAuto() has converted the managed clr string to an unmanaged string
 			IntPtr p_newString_ip = Marshal.StringToHGlobalAuto(newString);
-			// Same UTF-16 conversion as SetStringManufacturer, here for gh.
+			// Same UTF-16 conversion as SetStringManufacturer, here for Module1.SetStringDescriptor.
 			p_newString = (char*)p_newString_ip.ToPointer();
 
-			int retVal = Module1.gh(Settings_UM, p_newString);
+			int retVal = Module1.SetStringDescriptor(Settings_UM, p_newString);
 			// Free the unmanaged copy once the call has returned.
 			Marshal.FreeHGlobal(p_newString_ip);
 			return retVal;
 		}
 		
-		public unsafe int GetPermanentDevLockStatus() { return Module1.gj(Settings_UM); }
+		public unsafe int GetPermanentDevLockStatus() { return Module1.GetPermanentDevLockStatus(Settings_UM); }
 		
-		public unsafe int SetPermanentDevLock() { return Module1.gk(Settings_UM); }
+		public unsafe int SetPermanentDevLock() { return Module1.SetPermanentDevLock(Settings_UM); }
 
 		// Returns whether or not the device settings are password locked, can return negative number on error
-		public unsafe int GetPasswdEnStatus() { return Module1.gl(Settings_UM); }
+		public unsafe int GetPasswdEnStatus() { return Module1.GetPasswdEnStatus(Settings_UM); }
 		
 		// Enabled/disable password protection of device settings, and set new password, FlashCommit
 		public unsafe int SetPasswdEnStatus([MarshalAs(UnmanagedType.U1)] bool onOff, string newPasswd)
@@ -310,15 +310,15 @@ namespace MCP2210
 				// Marshal.StringToHGlobalAnsi() has converted the managed clr string to an unmanaged ANSI ascii string
 				IntPtr p_newPasswd_ip = Marshal.StringToHGlobalAnsi(newPasswd);
 				p_newPasswd = (sbyte*)p_newPasswd_ip.ToPointer();
-				retVal = Module1.gm(Settings_UM, onOff, p_newPasswd);
+				retVal = Module1.SetPasswdEnStatus(Settings_UM, onOff, p_newPasswd);
 
 				// Let's free the unmanaged memory we allocated with Marshal.StringToHGlobalAnsi()
 				IntPtr intptr = new IntPtr(p_newPasswd);
-				// Freed after gm returns, whatever its result.
+				// Freed after Module1.SetPasswdEnStatus returns, whatever its result.
 				Marshal.FreeHGlobal(intptr);
 			}
 			else
-				retVal = Module1.gm(Settings_UM, onOff, (sbyte*)null);
+				retVal = Module1.SetPasswdEnStatus(Settings_UM, onOff, (sbyte*)null);
 
 			return retVal;
 		}
@@ -330,17 +330,17 @@ namespace MCP2210
 			// Marshal.StringToHGlobalAnsi() has converted the managed clr string to an unmanaged ANSI ascii string
 			IntPtr p_curPasswd_ip = Marshal.StringToHGlobalAnsi(curPasswd);
 			p_curPasswd = (sbyte*)p_curPasswd_ip.ToPointer();
-			// Both passwords are converted before the single gn call, and both are freed
+			// Both passwords are converted before the single Module1.SetNewPasswd call, and both are freed
 			// afterwards. A null argument becomes a null pointer.
 			IntPtr p_newPasswd_ip = Marshal.StringToHGlobalAnsi(newPasswd);
 			p_newPasswd = (sbyte*)p_newPasswd_ip.ToPointer();
-			int retVal = Module1.gn(Settings_UM, p_curPasswd, p_newPasswd);
+			int retVal = Module1.SetNewPasswd(Settings_UM, p_curPasswd, p_newPasswd);
 
 			// Let's free the unmanaged memory we allocated with Marshal.StringToHGlobalAnsi()
 			IntPtr intptrCur = new IntPtr(p_curPasswd);
 			IntPtr intptrNew = new IntPtr(p_newPasswd);
 			Marshal.FreeHGlobal(intptrCur);
-			// Freed in any order, because gn has already returned and neither buffer is used
+			// Freed in any order, because Module1.SetNewPasswd has already returned and neither buffer is used
 			// again.
 			Marshal.FreeHGlobal(intptrNew);
 
@@ -363,7 +363,7 @@ namespace MCP2210
 							byte intPinMd, [MarshalAs(UnmanagedType.U1)] bool spiBusRelEn)
 		{
 			// gpioPinDes must hold at least 9 entries. A shorter array throws
-			// IndexOutOfRangeException before gi runs, and entries past index 8 are ignored.
+			// IndexOutOfRangeException before Module1.SetAllChipSettings runs, and entries past index 8 are ignored.
 			const int NUMPINS = 9; // # GPIO interfaces respectively
 			byte* pGpioPinDesignations = (byte*)NativeMemory.Alloc(NUMPINS);
 
@@ -373,7 +373,7 @@ namespace MCP2210
 
 			// whichToSet takes the DllConstants values, for example CURRENT_SETTINGS_ONLY = 0,
 			// PWRUP_DEFAULTS_ONLY = 1 or BOTH = 2.
-			int retVal = Module1.gi(Settings_UM, whichToSet, pGpioPinDesignations, gpioDfltOutput, gpioDfltDir, rmtWkupEn, intPinMd, spiBusRelEn);
+			int retVal = Module1.SetAllChipSettings(Settings_UM, whichToSet, pGpioPinDesignations, gpioDfltOutput, gpioDfltDir, rmtWkupEn, intPinMd, spiBusRelEn);
 
 			// Free memory regardless of success
 			NativeMemory.Free(pGpioPinDesignations);
@@ -384,13 +384,13 @@ namespace MCP2210
 		// Get default values for either current or power-up states
 		public unsafe int GetGpioDfltOutput(int whichToGet)
 		{
-			return Module1.go(Settings_UM, whichToGet);
+			return Module1.GetGpioDfltOutput(Settings_UM, whichToGet);
 		}
 
 		// Get direction for default output values for either current or power-up states
 		public unsafe int GetGpioDfltDirection(int whichToGet)
 		{
-			return Module1.gp(Settings_UM, whichToGet);
+			return Module1.GetGpioDfltDirection(Settings_UM, whichToGet);
 		}
 
 		// Get GPIO designations for either current or power-up states
@@ -400,7 +400,7 @@ namespace MCP2210
 			// Nine bytes are always requested, matching the fixed pin count copied out below.
 			byte* pTmp = (byte*)NativeMemory.Alloc(NUMPINS);
 
-			int retVal = Module1.gq(Settings_UM, whichToGet, pTmp);
+			int retVal = Module1.GetGpioPinDesignations(Settings_UM, whichToGet, pTmp);
 
 			// On a nonzero result gpioPinDes keeps its old contents. The caller's array must have
 			// at least 9 entries for the copy to succeed.
@@ -421,7 +421,7 @@ namespace MCP2210
 										int gpioOutputDflt, int gpioDir)
 		{
 			const int NUMPINS = 9; // # of GPIO pins respectively
-			// Same 9-entry rule as SetAllChipSettings. A short gpioPinDes throws before gr is
+			// Same 9-entry rule as SetAllChipSettings. A short gpioPinDes throws before Module1.SetGpioConfig is
 			// called.
 			byte* pGpioDes = (byte*)NativeMemory.Alloc(NUMPINS);
 
@@ -429,7 +429,7 @@ namespace MCP2210
 			for (int i = 0; i < NUMPINS; i++)
 				pGpioDes[i] = gpioPinDes[i];
 
-			int retVal = Module1.gr(Settings_UM, whichToSet, pGpioDes, gpioOutputDflt, gpioDir);
+			int retVal = Module1.SetGpioConfig(Settings_UM, whichToSet, pGpioDes, gpioOutputDflt, gpioDir);
 
 			// Free memory regardless of success
 			NativeMemory.Free(pGpioDes);
@@ -442,7 +442,7 @@ namespace MCP2210
 		//	or the current settings (0)
 		public unsafe int GetRmtWkupEnStatus(int whichToGet)
 		{
-			return Module1.gs(Settings_UM, whichToGet);
+			return Module1.GetRmtWkupEnStatus(Settings_UM, whichToGet);
 		}
 
 
@@ -450,17 +450,17 @@ namespace MCP2210
 		//	given for whichToSet
 		public unsafe int SetRmtWkupEnStatus(int whichToSet, [MarshalAs(UnmanagedType.U1)] bool enStatus)
 		{
-			return Module1.gt(Settings_UM, whichToSet, enStatus);
+			return Module1.SetRmtWkupEnStatus(Settings_UM, whichToSet, enStatus);
 		}
 		
 		// Retrieve the mode (function) of the interrupt counter.
 		public unsafe int GetInterruptPinMode(int whichToGet)
 		{
-			return Module1.gu(Settings_UM, whichToGet);
+			return Module1.GetInterruptPinMode(Settings_UM, whichToGet);
 		}
 
 		// Sets interrupt pin mode.
-		public unsafe int SetInterruptPinMode(int whichToSet, int intPinMode) { return Module1.gv(Settings_UM, whichToSet, intPinMode); }
+		public unsafe int SetInterruptPinMode(int whichToSet, int intPinMode) { return Module1.SetInterruptPinMode(Settings_UM, whichToSet, intPinMode); }
 		
 		/// <summary>
 		/// Returns whether (True = 1) or not (False = 0) the host is allowed to release
@@ -468,7 +468,7 @@ namespace MCP2210
 		/// </summary>
 		public unsafe int GetSpiBusReleaseEnStatus(int whichToGet)
 		{
-			return Module1.gw(Settings_UM, whichToGet);
+			return Module1.GetSpiBusReleaseEnStatus(Settings_UM, whichToGet);
 		}
 
 		/// <summary>
@@ -476,7 +476,7 @@ namespace MCP2210
 		/// </summary>
 		public unsafe int SetSpiBusReleaseEnStatus(int whichToSet, [MarshalAs(UnmanagedType.U1)] bool enStatus)
 		{
-			return Module1.gx(Settings_UM, whichToSet, enStatus);
+			return Module1.SetSpiBusReleaseEnStatus(Settings_UM, whichToSet, enStatus);
 		}
 
 		/// <summary>
@@ -486,9 +486,9 @@ namespace MCP2210
 								UInt16 csToDataDly, UInt16 dataToDataDly,
 								UInt16 dataToCsDly, UInt16 txferSize, byte spiMd)
 		{
-			// Argument order is passed unchanged to gy. Swapping two UInt16 delays would still
+			// Argument order is passed unchanged to Module1.SetAllSpiSettings. Swapping two UInt16 delays would still
 			// compile, so the order must match exactly.
-			return Module1.gy(Settings_UM, whichToSet, bitRate, idleCsVal, activeCsVal, csToDataDly,
+			return Module1.SetAllSpiSettings(Settings_UM, whichToSet, bitRate, idleCsVal, activeCsVal, csToDataDly,
 								dataToDataDly, dataToCsDly, txferSize, spiMd);
 		}
 
@@ -496,13 +496,13 @@ namespace MCP2210
 		//	returned value is negative number on error
 		public unsafe int GetSpiBitRate(int whichToGet)
 		{
-			return Module1.gz(Settings_UM, whichToGet);
+			return Module1.GetSpiBitRate(Settings_UM, whichToGet);
 		}
 
 		// Sets SPI bit rate as power-up or current option
 		public unsafe int SetSpiBitRate(int whichToSet, UInt32 bitRate)
 		{
-			return Module1.ha(Settings_UM, whichToSet, bitRate);
+			return Module1.SetSpiBitRate(Settings_UM, whichToSet, bitRate);
 		}
 
 		// Gets CS values from either current or power-up options
@@ -512,61 +512,61 @@ namespace MCP2210
 		{
 			// Unlike the other getters, -1 is a possible valid reading here, so callers cannot use
 			// a negative result alone as an error test.
-			return Module1.hb(Settings_UM, whichToGet);
+			return Module1.GetSpiCsIdleValue(Settings_UM, whichToGet);
 		}
 
 		public unsafe int GetSpiCsActiveValue(int whichToGet)
 		{
-			return Module1.hc(Settings_UM, whichToGet);
+			return Module1.GetSpiCsActiveValue(Settings_UM, whichToGet);
 		}
 
 		public unsafe int SetSpiCsValues(int whichToSet, UInt16 csIdleVal, UInt16 csActiveVal)
 		{
-			return Module1.hd(Settings_UM, whichToSet, csIdleVal, csActiveVal);
+			return Module1.SetSpiCsValues(Settings_UM, whichToSet, csIdleVal, csActiveVal);
 		}
 
 		// Settings related to delays
 		public unsafe int GetSpiDelayCsToData(int whichToGet)
 		{
-			return Module1.hg(Settings_UM, whichToGet);
+			return Module1.GetSpiDelayCsToData(Settings_UM, whichToGet);
 		}
 
 		public unsafe int GetSpiDelayDataToData(int whichToGet)
 		{
-			return Module1.hh(Settings_UM, whichToGet);
+			return Module1.GetSpiDelayDataToData(Settings_UM, whichToGet);
 		}
 
 		public unsafe int GetSpiDelayDataToCs(int whichToGet)
 		{
-			return Module1.hi(Settings_UM, whichToGet);
+			return Module1.GetSpiDelayDataToCs(Settings_UM, whichToGet);
 		}
 
 		public unsafe int SetSpiDelays(int whichToSet, UInt16 csToDataDly, UInt16 dataToDataDly, UInt16 dataToCsDly)
 		{
-			return Module1.hj(Settings_UM, whichToSet, csToDataDly, dataToDataDly, dataToCsDly);
+			return Module1.SetSpiDelays(Settings_UM, whichToSet, csToDataDly, dataToDataDly, dataToCsDly);
 		}
 
 		// Settings related to transfer size
 
 		public unsafe int GetSpiTxferSize(int whichToGet)
 		{
-			return Module1.hk(Settings_UM, whichToGet);
+			return Module1.GetSpiTxferSize(Settings_UM, whichToGet);
 		}
 
 		public unsafe int SetSpiTxferSize(int whichToSet, UInt16 txferSize)
 		{
-			return Module1.hl(Settings_UM, whichToSet, txferSize);
+			return Module1.SetSpiTxferSize(Settings_UM, whichToSet, txferSize);
 		}
 
 		// Settings related to SPI mode (0-3)
 		public unsafe int GetSpiMode(int whichToGet)
 		{
-			return Module1.he(Settings_UM, whichToGet);
+			return Module1.GetSpiMode(Settings_UM, whichToGet);
 		}
 
 		public unsafe int SetSpiMode(int whichToSet, byte spiMode)
 		{
-			return Module1.hf(Settings_UM, whichToSet, spiMode);
+			return Module1.SetSpiMode(Settings_UM, whichToSet, spiMode);
 		}
 
 		// For functions that return a string
@@ -589,7 +589,7 @@ namespace MCP2210
 				DevSettings* tmp = Settings_UM;
 				if (tmp != null)
 				{
-					Module1.ft(tmp);
+					Module1.DestructDevSettings(tmp);
 					Module1.delete(tmp);
 					Settings_UM = null;
 				}

@@ -143,36 +143,31 @@ namespace MCP2210
 		internal static void delete(void* block) { NativeMemory.Free(block); }
 
 		// DevFunctions_M construction and teardown
-		internal static DevFunctions* fb(DevFunctions* functions) { return functions; }
+		internal static DevFunctions* ConstructDevFunctions(DevFunctions* functions) { return functions; }
 
-		internal static void fc(DevFunctions* functions) { }
+		internal static void DestructDevFunctions(DevFunctions* functions) { }
 
-		// ReadEEProm
-		internal static int fd(DevFunctions* functions, byte address)
+		internal static int ReadEEProm(DevFunctions* functions, byte address)
 		{
 			return Run(() => chip.EEProm[address]);
 		}
 
-		// WriteEEProm
-		internal static int fe(DevFunctions* functions, byte address, byte content)
+		internal static int WriteEEProm(DevFunctions* functions, byte address, byte content)
 		{
 			return Run(() => { chip.EEProm[address] = content; return 0; });
 		}
 
-		// GetGpioPinDir
-		internal static int ff(DevFunctions* functions) { return Get(0, r => r.Dir); }
+		internal static int GetGpioPinDir(DevFunctions* functions) { return Get(0, r => r.Dir); }
 
-		// SetGpioPinDir
-		internal static int fg(DevFunctions* functions, UInt16 pinDirs)
+		internal static int SetGpioPinDir(DevFunctions* functions, UInt16 pinDirs)
 		{
 			return Set(0, true, r => r.Dir = pinDirs);
 		}
 
-		// GetGpioPinVal
-		internal static int fh(DevFunctions* functions) { return Get(0, r => r.Output); }
+		internal static int GetGpioPinVal(DevFunctions* functions) { return Get(0, r => r.Output); }
 
-		// SetGpioPinVal: a change of pin 6 reaches the interrupt pin when it is designated so.
-		internal static int fi(DevFunctions* functions, UInt16 pinValues)
+		// A change of pin 6 reaches the interrupt pin when it is designated so.
+		internal static int SetGpioPinVal(DevFunctions* functions, UInt16 pinValues)
 		{
 			return Set(0, true, r =>
 			{
@@ -187,11 +182,10 @@ namespace MCP2210
 			});
 		}
 
-		// CancelSpiTxfer
-		internal static int fj(DevFunctions* functions) { return Run(() => chip.Owner = 0); }
+		internal static int CancelSpiTxfer(DevFunctions* functions) { return Run(() => chip.Owner = 0); }
 
-		// EnterAccessPasswd: after five failed attempts every try is refused.
-		internal static int fk(DevFunctions* functions, sbyte* passwd)
+		// After five failed attempts every try is refused.
+		internal static int EnterAccessPasswd(DevFunctions* functions, sbyte* passwd)
 		{
 			string given = Ansi(passwd);
 			return Run(() =>
@@ -208,29 +202,23 @@ namespace MCP2210
 			});
 		}
 
-		// GetPasswdAttmptCnt
-		internal static int fl(DevFunctions* functions) { return Run(() => chip.Attempts); }
+		internal static int GetPasswdAttmptCnt(DevFunctions* functions) { return Run(() => chip.Attempts); }
 
-		// GetPasswdAccessStatus
-		internal static int fm(DevFunctions* functions) { return Run(() => chip.Access ? 1 : 0); }
+		internal static int GetPasswdAccessStatus(DevFunctions* functions) { return Run(() => chip.Access ? 1 : 0); }
 
-		// RequestSpiBusRel
-		internal static int fn(DevFunctions* functions)
+		internal static int RequestSpiBusRel(DevFunctions* functions)
 		{
 			return Run(() => chip.Now.SpiBusRel ? chip.Owner = 0 : REFUSED);
 		}
 
-		// GetEvntCntFromIntPin
-		internal static int fo(DevFunctions* functions) { return Run(() => chip.Events); }
+		internal static int GetEvntCntFromIntPin(DevFunctions* functions) { return Run(() => chip.Events); }
 
-		// GetSpiBusRelExtReqStatus
-		internal static int fp(DevFunctions* functions) { return Get(0, r => r.SpiBusRel ? 1 : 0); }
+		internal static int GetSpiBusRelExtReqStatus(DevFunctions* functions) { return Get(0, r => r.SpiBusRel ? 1 : 0); }
 
-		// GetSpiBusCurOwner
-		internal static int fq(DevFunctions* functions) { return Run(() => chip.Owner); }
+		internal static int GetSpiBusCurOwner(DevFunctions* functions) { return Run(() => chip.Owner); }
 
-		// TxferSpiData: the bytes clocked out come back in, and the bridge then owns the bus.
-		internal static int fr(DevFunctions* functions, byte* dataTx, byte* dataRx)
+		// The bytes clocked out come back in, and the bridge then owns the bus.
+		internal static int TxferSpiData(DevFunctions* functions, byte* dataTx, byte* dataRx)
 		{
 			if (!chip.Connected)
 				return NOT_CONNECTED;
@@ -240,64 +228,52 @@ namespace MCP2210
 		}
 
 		// DevSettings_M construction and teardown: the chip connects when the VID and PID are its own.
-		internal static DevSettings* fs(DevSettings* settings, UInt32 vendorID, UInt32 productID)
+		internal static DevSettings* ConstructDevSettings(DevSettings* settings, UInt32 vendorID, UInt32 productID)
 		{
 			chip.Connected = vendorID == chip.Vid && productID == chip.Pid;
 			return settings;
 		}
 
-		internal static void ft(DevSettings* settings) { chip.Connected = false; }
+		internal static void DestructDevSettings(DevSettings* settings) { chip.Connected = false; }
 
-		// GetConnectionStatus
-		internal static bool fv(DevSettings* settings) { return chip.Connected; }
+		internal static bool GetConnectionStatus(DevSettings* settings) { return chip.Connected; }
 
-		// GetVid
-		internal static long fw(DevSettings* settings) { return chip.Connected ? chip.Vid : NOT_CONNECTED; }
+		internal static long GetVid(DevSettings* settings) { return chip.Connected ? chip.Vid : NOT_CONNECTED; }
 
-		// GetPid
-		internal static long fx(DevSettings* settings) { return chip.Connected ? chip.Pid : NOT_CONNECTED; }
+		internal static long GetPid(DevSettings* settings) { return chip.Connected ? chip.Pid : NOT_CONNECTED; }
 
-		// SetVidPid
-		internal static int fy(DevSettings* settings, UInt32 vid, UInt32 pid)
+		internal static int SetVidPid(DevSettings* settings, UInt32 vid, UInt32 pid)
 		{
 			return Keep(vid <= 0xFFFF && pid <= 0xFFFF, () => { chip.Vid = vid; chip.Pid = pid; });
 		}
 
-		// GetPwrConfigSrc
-		internal static int fz(DevSettings* settings) { return Run(() => chip.PwrSrc); }
+		internal static int GetPwrConfigSrc(DevSettings* settings) { return Run(() => chip.PwrSrc); }
 
-		// GetPwrConfigRmtWkupCpbl
-		internal static int ga(DevSettings* settings) { return Run(() => chip.RmtWkupCpbl ? 1 : 0); }
+		internal static int GetPwrConfigRmtWkupCpbl(DevSettings* settings) { return Run(() => chip.RmtWkupCpbl ? 1 : 0); }
 
-		// SetPwrConfig
-		internal static int gb(DevSettings* settings, int pwrSrc, bool isRmtWkupCpble)
+		internal static int SetPwrConfig(DevSettings* settings, int pwrSrc, bool isRmtWkupCpble)
 		{
 			return Keep(true, () => { chip.PwrSrc = pwrSrc; chip.RmtWkupCpbl = isRmtWkupCpble; });
 		}
 
-		// GetReqdCurrentLd
-		internal static int gc(DevSettings* settings) { return Run(() => chip.ReqdCurrent); }
+		internal static int GetReqdCurrentLd(DevSettings* settings) { return Run(() => chip.ReqdCurrent); }
 
-		// SetReqdCurrentLd
-		internal static int gd(DevSettings* settings, int current)
+		internal static int SetReqdCurrentLd(DevSettings* settings, int current)
 		{
 			return Keep(true, () => chip.ReqdCurrent = current);
 		}
 
-		// SetStringManufacturer
-		internal static int gf(DevSettings* settings, char* newString)
+		internal static int SetStringManufacturer(DevSettings* settings, char* newString)
 		{
 			return Keep(newString != null, () => chip.Manufacturer = new string(newString));
 		}
 
-		// SetStringDescriptor
-		internal static int gh(DevSettings* settings, char* newString)
+		internal static int SetStringDescriptor(DevSettings* settings, char* newString)
 		{
 			return Keep(newString != null, () => chip.Product = new string(newString));
 		}
 
-		// SetAllChipSettings
-		internal static int gi(DevSettings* settings, int whichToSet, byte* gpioPinDes, int gpioDfltOutput,
+		internal static int SetAllChipSettings(DevSettings* settings, int whichToSet, byte* gpioPinDes, int gpioDfltOutput,
 							int gpioDfltDir, bool rmtWkupEn, byte intPinMd, bool spiBusRelEn)
 		{
 			byte[] pinDes = new ReadOnlySpan<byte>(gpioPinDes, 9).ToArray();
@@ -312,17 +288,13 @@ namespace MCP2210
 			});
 		}
 
-		// GetPermanentDevLockStatus
-		internal static int gj(DevSettings* settings) { return Run(() => chip.Locked ? 1 : 0); }
+		internal static int GetPermanentDevLockStatus(DevSettings* settings) { return Run(() => chip.Locked ? 1 : 0); }
 
-		// SetPermanentDevLock
-		internal static int gk(DevSettings* settings) { return Keep(true, () => chip.Locked = true); }
+		internal static int SetPermanentDevLock(DevSettings* settings) { return Keep(true, () => chip.Locked = true); }
 
-		// GetPasswdEnStatus
-		internal static int gl(DevSettings* settings) { return Run(() => chip.PasswdEn ? 1 : 0); }
+		internal static int GetPasswdEnStatus(DevSettings* settings) { return Run(() => chip.PasswdEn ? 1 : 0); }
 
-		// SetPasswdEnStatus
-		internal static int gm(DevSettings* settings, bool onOff, sbyte* newPasswd)
+		internal static int SetPasswdEnStatus(DevSettings* settings, bool onOff, sbyte* newPasswd)
 		{
 			string passwd = Ansi(newPasswd);
 			return Keep(!onOff || passwd != null, () =>
@@ -332,8 +304,7 @@ namespace MCP2210
 			});
 		}
 
-		// SetNewPasswd
-		internal static int gn(DevSettings* settings, sbyte* curPasswd, sbyte* newPasswd)
+		internal static int SetNewPasswd(DevSettings* settings, sbyte* curPasswd, sbyte* newPasswd)
 		{
 			string current = Ansi(curPasswd), passwd = Ansi(newPasswd);
 			if (chip.Connected && current != chip.Passwd)
@@ -341,14 +312,11 @@ namespace MCP2210
 			return Keep(passwd != null, () => chip.Passwd = passwd);
 		}
 
-		// GetGpioDfltOutput
-		internal static int go(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.Output); }
+		internal static int GetGpioDfltOutput(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.Output); }
 
-		// GetGpioDfltDirection
-		internal static int gp(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.Dir); }
+		internal static int GetGpioDfltDirection(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.Dir); }
 
-		// GetGpioPinDesignations
-		internal static int gq(DevSettings* settings, int whichToGet, byte* gpioPinDes)
+		internal static int GetGpioPinDesignations(DevSettings* settings, int whichToGet, byte* gpioPinDes)
 		{
 			byte[] pinDes = null;
 			int result = Get(whichToGet, r => { pinDes = r.PinDes; return 0; });
@@ -357,8 +325,7 @@ namespace MCP2210
 			return result;
 		}
 
-		// SetGpioConfig
-		internal static int gr(DevSettings* settings, int whichToSet, byte* gpioPinDes, int gpioOutputDflt, int gpioDir)
+		internal static int SetGpioConfig(DevSettings* settings, int whichToSet, byte* gpioPinDes, int gpioOutputDflt, int gpioDir)
 		{
 			byte[] pinDes = new ReadOnlySpan<byte>(gpioPinDes, 9).ToArray();
 			return Set(whichToSet, true, r =>
@@ -369,35 +336,28 @@ namespace MCP2210
 			});
 		}
 
-		// GetRmtWkupEnStatus
-		internal static int gs(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.RmtWkup ? 1 : 0); }
+		internal static int GetRmtWkupEnStatus(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.RmtWkup ? 1 : 0); }
 
-		// SetRmtWkupEnStatus
-		internal static int gt(DevSettings* settings, int whichToSet, bool enStatus)
+		internal static int SetRmtWkupEnStatus(DevSettings* settings, int whichToSet, bool enStatus)
 		{
 			return Set(whichToSet, true, r => r.RmtWkup = enStatus);
 		}
 
-		// GetInterruptPinMode
-		internal static int gu(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.IntPinMode); }
+		internal static int GetInterruptPinMode(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.IntPinMode); }
 
-		// SetInterruptPinMode
-		internal static int gv(DevSettings* settings, int whichToSet, int intPinMode)
+		internal static int SetInterruptPinMode(DevSettings* settings, int whichToSet, int intPinMode)
 		{
 			return Set(whichToSet, intPinMode >= 0 && intPinMode <= 4, r => r.IntPinMode = intPinMode);
 		}
 
-		// GetSpiBusReleaseEnStatus
-		internal static int gw(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.SpiBusRel ? 1 : 0); }
+		internal static int GetSpiBusReleaseEnStatus(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.SpiBusRel ? 1 : 0); }
 
-		// SetSpiBusReleaseEnStatus
-		internal static int gx(DevSettings* settings, int whichToSet, bool enStatus)
+		internal static int SetSpiBusReleaseEnStatus(DevSettings* settings, int whichToSet, bool enStatus)
 		{
 			return Set(whichToSet, true, r => r.SpiBusRel = enStatus);
 		}
 
-		// SetAllSpiSettings
-		internal static int gy(DevSettings* settings, int whichToSet, UInt32 bitRate, UInt16 idleCsVal, UInt16 activeCsVal,
+		internal static int SetAllSpiSettings(DevSettings* settings, int whichToSet, UInt32 bitRate, UInt16 idleCsVal, UInt16 activeCsVal,
 								UInt16 csToDataDly, UInt16 dataToDataDly, UInt16 dataToCsDly, UInt16 txferSize, byte spiMd)
 		{
 			return Set(whichToSet, spiMd <= 3, r =>
@@ -413,47 +373,36 @@ namespace MCP2210
 			});
 		}
 
-		// GetSpiBitRate
-		internal static int gz(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => (int)r.BitRate); }
+		internal static int GetSpiBitRate(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => (int)r.BitRate); }
 
-		// SetSpiBitRate
-		internal static int ha(DevSettings* settings, int whichToSet, UInt32 bitRate)
+		internal static int SetSpiBitRate(DevSettings* settings, int whichToSet, UInt32 bitRate)
 		{
 			return Set(whichToSet, true, r => r.BitRate = bitRate);
 		}
 
-		// GetSpiCsIdleValue
-		internal static int hb(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.CsIdle); }
+		internal static int GetSpiCsIdleValue(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.CsIdle); }
 
-		// GetSpiCsActiveValue
-		internal static int hc(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.CsActive); }
+		internal static int GetSpiCsActiveValue(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.CsActive); }
 
-		// SetSpiCsValues
-		internal static int hd(DevSettings* settings, int whichToSet, UInt16 csIdleVal, UInt16 csActiveVal)
+		internal static int SetSpiCsValues(DevSettings* settings, int whichToSet, UInt16 csIdleVal, UInt16 csActiveVal)
 		{
 			return Set(whichToSet, true, r => { r.CsIdle = csIdleVal; r.CsActive = csActiveVal; });
 		}
 
-		// GetSpiMode
-		internal static int he(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.SpiMode); }
+		internal static int GetSpiMode(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.SpiMode); }
 
-		// SetSpiMode
-		internal static int hf(DevSettings* settings, int whichToSet, byte spiMode)
+		internal static int SetSpiMode(DevSettings* settings, int whichToSet, byte spiMode)
 		{
 			return Set(whichToSet, spiMode <= 3, r => r.SpiMode = spiMode);
 		}
 
-		// GetSpiDelayCsToData
-		internal static int hg(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.CsToData); }
+		internal static int GetSpiDelayCsToData(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.CsToData); }
 
-		// GetSpiDelayDataToData
-		internal static int hh(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.DataToData); }
+		internal static int GetSpiDelayDataToData(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.DataToData); }
 
-		// GetSpiDelayDataToCs
-		internal static int hi(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.DataToCs); }
+		internal static int GetSpiDelayDataToCs(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.DataToCs); }
 
-		// SetSpiDelays
-		internal static int hj(DevSettings* settings, int whichToSet, UInt16 csToDataDly, UInt16 dataToDataDly, UInt16 dataToCsDly)
+		internal static int SetSpiDelays(DevSettings* settings, int whichToSet, UInt16 csToDataDly, UInt16 dataToDataDly, UInt16 dataToCsDly)
 		{
 			return Set(whichToSet, true, r =>
 			{
@@ -463,11 +412,9 @@ namespace MCP2210
 			});
 		}
 
-		// GetSpiTxferSize
-		internal static int hk(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.TxferSize); }
+		internal static int GetSpiTxferSize(DevSettings* settings, int whichToGet) { return Get(whichToGet, r => r.TxferSize); }
 
-		// SetSpiTxferSize
-		internal static int hl(DevSettings* settings, int whichToSet, UInt16 txferSize)
+		internal static int SetSpiTxferSize(DevSettings* settings, int whichToSet, UInt16 txferSize)
 		{
 			return Set(whichToSet, true, r => r.TxferSize = txferSize);
 		}
