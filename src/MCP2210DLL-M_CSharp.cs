@@ -35,11 +35,10 @@ namespace MCP2210
 		/// </summary>
 		unsafe void destruct()
 		{
-			DevFunctions* tmp = Functions_UM;
-			if (tmp != null)
+			if (Functions_UM != null)
 			{
-				Module1.DestructDevFunctions(tmp);
-				Module1.delete(tmp);
+				Module1.DestructDevFunctions(Functions_UM);
+				Module1.delete(Functions_UM);
 			}
 		}
 
@@ -86,9 +85,8 @@ namespace MCP2210
 			int retVal = Module1.EnterAccessPasswd(Functions_UM, p_passwd);
 
 			// Let's free the unmanaged memory we allocated with Marshal.StringToHGlobalAnsi()
-			IntPtr intptr = new IntPtr(p_passwd);
 			// Freed whether or not Module1.EnterAccessPasswd reported success. If Module1.EnterAccessPasswd throws, this line is never reached.
-			Marshal.FreeHGlobal(intptr);
+			Marshal.FreeHGlobal(p_passwd_ip);
 
 			return retVal;
 		}
@@ -163,11 +161,10 @@ namespace MCP2210
 		{
 			if (disposing)
 			{
-				DevFunctions* tmp = Functions_UM;
-				if (tmp != null)
+				if (Functions_UM != null)
 				{
-					Module1.DestructDevFunctions(tmp);
-					Module1.delete(tmp);
+					Module1.DestructDevFunctions(Functions_UM);
+					Module1.delete(Functions_UM);
 					// Clearing the field makes a second Dispose skip the teardown instead of
 					// repeating it on the same pointer.
 					Functions_UM = null;
@@ -210,11 +207,10 @@ namespace MCP2210
 		/// </summary>
 		unsafe void destruct()
 		{
-			DevSettings* tmp = Settings_UM;
-			if (tmp != null)
+			if (Settings_UM != null)
 			{
-				Module1.DestructDevSettings(tmp);
-				Module1.delete(tmp);
+				Module1.DestructDevSettings(Settings_UM);
+				Module1.delete(Settings_UM);
 			}
 		}
 
@@ -313,12 +309,11 @@ namespace MCP2210
 				retVal = Module1.SetPasswdEnStatus(Settings_UM, onOff, p_newPasswd);
 
 				// Let's free the unmanaged memory we allocated with Marshal.StringToHGlobalAnsi()
-				IntPtr intptr = new IntPtr(p_newPasswd);
 				// Freed after Module1.SetPasswdEnStatus returns, whatever its result.
-				Marshal.FreeHGlobal(intptr);
+				Marshal.FreeHGlobal(p_newPasswd_ip);
 			}
 			else
-				retVal = Module1.SetPasswdEnStatus(Settings_UM, onOff, (sbyte*)null);
+				retVal = Module1.SetPasswdEnStatus(Settings_UM, onOff, null);
 
 			return retVal;
 		}
@@ -337,12 +332,10 @@ namespace MCP2210
 			int retVal = Module1.SetNewPasswd(Settings_UM, p_curPasswd, p_newPasswd);
 
 			// Let's free the unmanaged memory we allocated with Marshal.StringToHGlobalAnsi()
-			IntPtr intptrCur = new IntPtr(p_curPasswd);
-			IntPtr intptrNew = new IntPtr(p_newPasswd);
-			Marshal.FreeHGlobal(intptrCur);
+			Marshal.FreeHGlobal(p_curPasswd_ip);
 			// Freed in any order, because Module1.SetNewPasswd has already returned and neither buffer is used
 			// again.
-			Marshal.FreeHGlobal(intptrNew);
+			Marshal.FreeHGlobal(p_newPasswd_ip);
 
 			return retVal;
 		}
@@ -586,11 +579,10 @@ namespace MCP2210
 		{
 			if (disposing)
 			{
-				DevSettings* tmp = Settings_UM;
-				if (tmp != null)
+				if (Settings_UM != null)
 				{
-					Module1.DestructDevSettings(tmp);
-					Module1.delete(tmp);
+					Module1.DestructDevSettings(Settings_UM);
+					Module1.delete(Settings_UM);
 					Settings_UM = null;
 				}
 			}
