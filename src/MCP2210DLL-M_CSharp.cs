@@ -124,7 +124,7 @@ namespace MCP2210
 
 			// The Rx copy below runs whatever result is, so dataRx is overwritten even when the
 			// transfer reports a failure.
-			int result =Module1.TxferSpiData(Functions_UM, pDataTx, pDataRx);
+			int result = Module1.TxferSpiData(Functions_UM, pDataTx, pDataRx);
 
 			// Copy data back to C# arrays
 			for (int i = 0; i < numDataRx; i++)
